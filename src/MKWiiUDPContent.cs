@@ -117,8 +117,7 @@ namespace ItemSpyV2
         {
             try
             {
-                Content.Substring(Content.IndexOf(CONNECT_ID_PREFIX) + SLOT_ID_LENGTH, 4);
-                return FC4;
+                return Content.Substring(Content.IndexOf(CONNECT_ID_PREFIX) + SLOT_ID_LENGTH, 4);
             }
             catch (Exception e)
             {
