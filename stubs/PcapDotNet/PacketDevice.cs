@@ -14,5 +14,13 @@ namespace PcapDotNet.Core
         {
             this.Device = device;
         }
+
+        /// <summary>
+        /// Opens the device in promiscuous mode, so that it sees the traffic of other machines.
+        /// </summary>
+        public PacketCommunicator Open()
+        {
+            return new PacketCommunicator(this.Device);
+        }
     }
 }
