@@ -23,7 +23,7 @@ namespace ItemSpyV2
         }
 
         // Fields
-        public string FinishTime { get; set; }
+        private string _FinishTime;
         private int _Position;
         private string _IP;
         private string _Name;
@@ -56,6 +56,18 @@ namespace ItemSpyV2
                 NotifyPropertyChanged("Position");
             }
         } // Players Position
+        public string FinishTime
+        {
+            get
+            {
+                return _FinishTime;
+            }
+            set
+            {
+                _FinishTime = value;
+                NotifyPropertyChanged("FinishTime");
+            }
+        } // Player's Finish Time
         public string IP
         {
             get
