@@ -103,7 +103,8 @@ namespace ItemSpyV2
             Player Row = null;
             if (Content.FC4 != null)
             {
-                Row = Players.FirstOrDefault(p => !p.IsGuest && p.CompareFCEndingByte(Convert.ToInt32(Content.FC4, 16)));
+                int FCEnding = Convert.ToInt32(Content.FC4, 16);
+                Row = Players.FirstOrDefault(p => !p.IsGuest && p.CompareFCEndingByte(FCEnding));
             }
             if (Row == null)
             {
