@@ -81,13 +81,20 @@ namespace ItemSpyV2
             {
                 // .Result blocks until the reply arrives. A 4xx or 5xx status does not throw, and
                 // its body is still stored.
-                HttpResponseMessage response = client.PostAsync(RequestUrl, httpContent).Result;
-                ServerReply.Status = (int)response.StatusCode;
-                ServerReply.Content = response.Content.ReadAsStringAsync().Result;
+                using (HttpResponseMessage response = client.PostAsync(RequestUrl, httpContent).Result)
+                {
+                    ServerReply.Status = (int)response.StatusCode;
+                    ServerReply.Content = response.Content.ReadAsStringAsync().Result;
+                }
             }
             catch (HttpRequestException e)
             {
                 Logger.Instance.WriteError(e);
+            }
+            finally
+            {
+                httpContent.Dispose();
+                client.Dispose();
             }
 
         }
@@ -110,6 +117,11 @@ namespace ItemSpyV2
             {
                 Logger.Instance.WriteError(e);
                 ServerReply.Content = null;
+            }
+            finally
+            {
+                httpResponse.Dispose();
+                httpClient.Dispose();
             }
 
         }

@@ -61,6 +61,40 @@ namespace ItemSpyV2.Tests
             Assert.Equal("POST  name=Ma&fc=1234", Received);
         }
 
+        /// <summary>
+        /// Each Send lets go of its connection: once it returns, the server reads the end of it.
+        /// </summary>
+        [Theory]
+        [InlineData("GET", "")]
+        [InlineData("POST", "name=Ma")]
+        public void SendClosesItsConnection(string Method, string Data)
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            string Url = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/";
+            Task<Socket> served = Task.Run(() =>
+            {
+                Socket connection = server.AcceptSocket();
+                string Request = "";
+                byte[] Buffer = new byte[4096];
+                int Count;
+                while (!Request.EndsWith("\r\n\r\n" + Data) && (Count = connection.Receive(Buffer)) > 0)
+                {
+                    Request += Encoding.ASCII.GetString(Buffer, 0, Count);
+                }
+                connection.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nreply"));
+                return connection;
+            });
+
+            Assert.Equal("reply", new HttpRequest().Send(Url, Data, Method));
+            using (Socket connection = served.Result)
+            {
+                connection.ReceiveTimeout = 5000;
+                Assert.Equal(0, connection.Receive(new byte[1]));
+            }
+            server.Stop();
+        }
+
         [Fact]
         public void NothingListeningGivesNull()
         {
