@@ -1,6 +1,5 @@
 using System;
 using System.Net.Http;
-using System.IO;
 
 namespace ItemSpyV2
 {
@@ -108,8 +107,6 @@ namespace ItemSpyV2
             {
                 httpResponse = httpClient.GetAsync(url).Result;
 
-
-                Stream strm = httpResponse.Content.ReadAsStreamAsync().Result;
                 ServerReply.Status = (int)httpResponse.StatusCode;
                 ServerReply.Content = httpResponse.Content.ReadAsStringAsync().Result;
             }
