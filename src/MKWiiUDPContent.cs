@@ -134,9 +134,7 @@ namespace ItemSpyV2
                 // A short window or non-hex chars throw, and the catch below turns that into -1,
                 // the same value as "not found".
                 string SlotValue = Content.Substring(SLOT_ID_OFFSET, SLOT_ID_VALUE_LENGTH);
-                int Slot = Int32.Parse(SlotValue, System.Globalization.NumberStyles.AllowHexSpecifier);
-
-                return Slot;
+                return Int32.Parse(SlotValue, System.Globalization.NumberStyles.AllowHexSpecifier);
             }
             catch (Exception e)
             {

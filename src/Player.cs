@@ -275,8 +275,7 @@ namespace ItemSpyV2
                 // Only the low 16 bits of the decimal value are compared, so the key is 0 to
                 // 65535. Example: 123456789012 is 0x1CBE991A14, giving key 0x1A14 = 6676.
                 long key     = NumberFC & 0xFFFF;
-                bool isEqual = (key == ReceivedBytes);
-                return isEqual;
+                return key == ReceivedBytes;
             }
             catch (Exception e)
             {

@@ -98,7 +98,6 @@ namespace ItemSpyV2
 
         private string GetFriendCodeFromHexString(string HexString)
         {
-            string FormattedFriendCode = "";
             string FriendCode = "";
 
             try
@@ -114,8 +113,7 @@ namespace ItemSpyV2
                 {
                     FriendCode = FriendCode.Insert(0, "0");
                 }
-                FormattedFriendCode = String.Format("{0}-{1}-{2}", FriendCode.Substring(0, 4), FriendCode.Substring(4, 4), FriendCode.Substring(8, 4));
-                return FormattedFriendCode;
+                return String.Format("{0}-{1}-{2}", FriendCode.Substring(0, 4), FriendCode.Substring(4, 4), FriendCode.Substring(8, 4));
             }
             catch(Exception e)
             {
@@ -130,8 +128,7 @@ namespace ItemSpyV2
             {
                 // Four hex characters give 0 to 65535, so "1388" is 5000. A result of 0 can also
                 // mean the text was not hex.
-                int Points = int.Parse(HexPoints, System.Globalization.NumberStyles.AllowHexSpecifier);
-                return Points;
+                return int.Parse(HexPoints, System.Globalization.NumberStyles.AllowHexSpecifier);
             }
             catch(Exception e)
             {
