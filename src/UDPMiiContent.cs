@@ -56,36 +56,36 @@ namespace ItemSpyV2
         /// </summary>
         private string GetNameFromHexString(string HexName)
         {
-            string Name = "";
+            string GroupedHex = "";
 
-            int County = 0;
+            int GroupLength = 0;
             foreach (char c in HexName)
             {
-                County++;
-                if (County != 4)
+                GroupLength++;
+                if (GroupLength != 4)
                 {
-                    Name = Name + c;
+                    GroupedHex = GroupedHex + c;
                 }
                 else
                 {
-                    Name = Name + c + " ";
-                    County = 0;
+                    GroupedHex = GroupedHex + c + " ";
+                    GroupLength = 0;
                 }
             }
 
-            string[] AsciiOrginized = Name.Split(' ');
+            string[] HexGroups = GroupedHex.Split(' ');
             
             string FinalName = "";
 
-            foreach (string CharToI32 in AsciiOrginized)
+            foreach (string HexGroup in HexGroups)
             {
-                if (CharToI32.Length > 0)
+                if (HexGroup.Length > 0)
                 {
-                    if (CharToI32 == "0000")
+                    if (HexGroup == "0000")
                     {
                         break;
                     }
-                    int i = Convert.ToInt32(CharToI32, 16);
+                    int i = Convert.ToInt32(HexGroup, 16);
                     string character = char.ConvertFromUtf32(i);
                     if (i != 0)
                     {
