@@ -227,12 +227,12 @@ namespace ItemSpyV2
             try
             {
             //Second box receive
-            string RowTwo = Extra.Substring(18, 2);
+            string Item = Extra.Substring(18, 2);
             // With guest data, the player's box is at Extra offsets 18 and 20 and the guest's box
             // at offsets 2 and 4.
-            string RowThree = Extra.Substring(20, 2);
+            string ItemHeld = Extra.Substring(20, 2);
            
-            PlayerItems = new Tuple<string, string>(RowTwo, RowThree); 
+            PlayerItems = new Tuple<string, string>(Item, ItemHeld); 
             }
             catch(Exception e)
             {
@@ -256,17 +256,17 @@ namespace ItemSpyV2
                 }
 
                 //First box receive
-                string RowTwo = Extra.Substring(2, 2);
-                string RowThree = Extra.Substring(4, 2);
+                string Item = Extra.Substring(2, 2);
+                string ItemHeld = Extra.Substring(4, 2);
 
                 if(intern_call == true)
                 { 
-                    PlayerItems = new Tuple<string, string>(RowTwo, RowThree);
+                    PlayerItems = new Tuple<string, string>(Item, ItemHeld);
                 }
                 else
                 {
                              
-                    GuestItems = new Tuple<string, string>(RowTwo, RowThree); 
+                    GuestItems = new Tuple<string, string>(Item, ItemHeld); 
                 }
             }
             catch(Exception e)
@@ -293,9 +293,9 @@ namespace ItemSpyV2
         {
             try
             {
-            string RowTwo = Rac0.Substring(44, 2);
-            string RowThree = Rac0.Substring(46, 2);
-            PlayerCombo = new Tuple<string, string>(RowTwo, RowThree);
+            string Character = Rac0.Substring(44, 2);
+            string Vehicle = Rac0.Substring(46, 2);
+            PlayerCombo = new Tuple<string, string>(Character, Vehicle);
             }
             catch
             {
@@ -312,9 +312,9 @@ namespace ItemSpyV2
             GuestCombo = null;
             if(GuestData == true)
             {
-                string RowTwo = Rac0.Substring(48, 2);
-                string RowThree = Rac0.Substring(50, 2);
-                GuestCombo = new Tuple<string, string>(RowTwo, RowThree);
+                string Character = Rac0.Substring(48, 2);
+                string Vehicle = Rac0.Substring(50, 2);
+                GuestCombo = new Tuple<string, string>(Character, Vehicle);
             }
             }
             catch
@@ -328,9 +328,9 @@ namespace ItemSpyV2
             try
             {
                 // Two single pairs taken from Rac0 at offsets 60 and 88.
-                string RowTwo = Rac0.Substring(60, 2);
-                string RowThree = Rac0.Substring(88, 2);
-                RaceData = new Tuple<string, string>(RowTwo, RowThree);
+                string PlayerRaceData = Rac0.Substring(60, 2);
+                string GuestRaceData = Rac0.Substring(88, 2);
+                RaceData = new Tuple<string, string>(PlayerRaceData, GuestRaceData);
             }
             catch
             {
